@@ -246,20 +246,20 @@ namespace KNmLicccBD
         {
             // Anything that is neither DBNull nor object[] makes the cast fail, and the catch-all
             // turns it into a COMException.
-            object[] pArrayParams;
-
-            if (!(Data is System.DBNull))
-            {
-                pArrayParams = (object[])Data;
-            }
-            else
-            {
-                pArrayParams = new object[1];
-                pArrayParams[0] = "";
-            }
+            object[] pArrayParams = null;
 
             try
             {
+                if (!(Data is System.DBNull))
+                {
+                    pArrayParams = (object[])Data;
+                }
+                else
+                {
+                    pArrayParams = new object[1];
+                    pArrayParams[0] = "";
+                }
+
                 return com.AS_DataRequest(ProviderName, pArrayParams);
             }
             catch (FaultException e)

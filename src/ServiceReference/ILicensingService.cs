@@ -27,9 +27,10 @@ namespace KNmLicccBD.ServiceReference {
         object AS_DataRequest(string ProviderName, object[] Data);
         
         /// <summary>
-        /// This operation has no object-typed inputs, so it carries no known-type attribute.
+        /// This operation has no object-typed inputs, but its object-typed result carries an array.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmLicccWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmLicccWCF/AS_GetProviderNamesResponse")]
+        [global::System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_GetProviderNames();
         
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmLicccWCF/AS_GetParams", ReplyAction="http://kactus/IKNmLicccWCF/AS_GetParamsResponse")]
