@@ -6,7 +6,7 @@ using Xunit;
 
 namespace KNmLicccBD.Tests
 {
-    public class JobTests : IClassFixture<StandIn>
+    public class JobTests : IClassFixture<StandIn>, IDisposable
     {
         private readonly StandIn standIn;
         private object owner;
@@ -14,6 +14,11 @@ namespace KNmLicccBD.Tests
         public JobTests(StandIn standIn)
         {
             this.standIn = standIn;
+        }
+
+        public void Dispose()
+        {
+            standIn.EndSessions();
         }
 
         // A table made and filled through KNmLiccc, as a COM caller would.
@@ -32,8 +37,7 @@ namespace KNmLicccBD.Tests
         [Fact]
         public void J1_LoginReturnsTheUser_RefusesAnEmptyOne_AndNeedsAnArray()
         {
-            KNmLiccc server = new KNmLiccc();
-            server.Set_Appserver("TCP", standIn.Address);
+            KNmLiccc server = standIn.Connect();
             object data;
             string error;
             Assert.Equal(0, server.ProgramLogin(new object[] { "ana" }, out data, out error));
@@ -48,8 +52,7 @@ namespace KNmLicccBD.Tests
         [Fact]
         public void J1_CallWithoutLoginCarriesTheServersFault()
         {
-            KNmLiccc server = new KNmLiccc();
-            server.Set_Appserver("TCP", standIn.Address);
+            KNmLiccc server = standIn.Connect();
             object data;
             COMException e = Assert.Throws<COMException>(() => server.Generic(new object[] { "0", "T" }, out data));
             Assert.Contains("no ha iniciado", e.Message);

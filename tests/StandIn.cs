@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using AppServer;
@@ -13,6 +14,7 @@ namespace KNmLicccBD.Tests
     {
         public readonly string Address;
         private readonly AppServerHost host;
+        private readonly List<KNmLiccc> sessions = new List<KNmLiccc>();
 
         public StandIn() : this(TimeSpan.MaxValue) { }
 
@@ -28,12 +30,19 @@ namespace KNmLicccBD.Tests
         }
 
         /// <summary>
-        /// A KNmLiccc connected and logged in as a COM caller does it.
+        /// A KNmLiccc connected as a COM caller does it, ended by EndSessions.
         /// </summary>
-        public KNmLiccc Login(string user = "ana")
+        public KNmLiccc Connect()
         {
             KNmLiccc server = new KNmLiccc();
             server.Set_Appserver("TCP", Address);
+            sessions.Add(server);
+            return server;
+        }
+
+        public KNmLiccc Login(string user = "ana")
+        {
+            KNmLiccc server = Connect();
             object data;
             string error;
             if (server.ProgramLogin(new object[] { user }, out data, out error) != 0)
@@ -41,8 +50,18 @@ namespace KNmLicccBD.Tests
             return server;
         }
 
+        // WCF under Mono serves about ten sessions a host at once; a new one waits for an open one
+        // to end, so each test ends its own as a COM caller does.
+        public void EndSessions()
+        {
+            foreach (KNmLiccc server in sessions)
+                server.Dispose();
+            sessions.Clear();
+        }
+
         public void Dispose()
         {
+            EndSessions();
             host.Abort();
         }
     }
