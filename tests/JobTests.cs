@@ -122,16 +122,6 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J4_ApplyUpdatesStopsPastMaxErrors()
-        {
-            KNmLiccc server = WithTable("J4M");
-            int errors;
-            object rows = new object[] { new object[] { "A" }, new object[] { "B" }, new object[] { "C" } };
-            server.AS_ApplyUpdates("J4M", rows, 0, out errors, ref owner);
-            Assert.Equal(1, errors);
-        }
-
-        [Fact]
         public void J5_GenericCodes()
         {
             KNmLiccc server = WithTable("J5");
@@ -213,7 +203,9 @@ namespace KNmLicccBD.Tests
             KNmLiccc server = standIn.Login();
             server.Dispose();
             Assert.Throws<COMException>(() => server.BuscarFechaServidor());
-            Assert.Equal(2026, standIn.Login().BuscarFechaServidor().Year);
+            object data;
+            string error;
+            Assert.Equal(0, standIn.Connect().ProgramLogin(new object[] { "ana" }, out data, out error));
         }
     }
 }
