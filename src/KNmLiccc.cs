@@ -73,7 +73,8 @@ namespace KNmLicccBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Replaces com without closing the previous channel.
+            // The previous channel is ended first, so a reconnect leaves no open session behind.
+            Dispose();
             com = new ServiceWrapper<ServiceReference.ILicensingService>(valueA, valueB).Channel;
         }
 
