@@ -94,7 +94,8 @@ namespace KNmLicccBD
         /// <returns></returns>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            // On a communication failure or a timeout the call is retried once on a fresh channel.
+            // On a communication failure the call is retried once on a fresh channel; a timeout is
+            // not, as the server may already have applied the delta.
             // Faults from the service are passed on without a retry.
             try
             {
@@ -134,20 +135,9 @@ namespace KNmLicccBD
                     return pReturn;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException Ex)
             {
-                InicializaServer();
-
-                object pReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (pReturn == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return pReturn;
-                }
+                throw new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + this.Message);
             }
             catch (System.Exception Ex)
             {
@@ -663,8 +653,8 @@ namespace KNmLicccBD
         }
 
         /// <summary>
-        /// Transport failures and timeouts reconnect, log in again and run the SQL a second time.
-        /// The first attempt may already have reached the server.
+        /// Transport failures reconnect, log in again and run the SQL a second time. A timeout is
+        /// reported with the inactivity message and not retried, as the SQL may already have run.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -694,16 +684,9 @@ namespace KNmLicccBD
 
                 return pReturn;
             }
-            catch (TimeoutException)
+            catch (TimeoutException Ex)
             {
-                InicializaServer();
-                object[] pDataIn = (object[])pDataIN;
-                object[] pOut;
-                int pReturn = com.EjecutarSQL(pDataIn, out pOut, out pStError);
-                pDataOUT = pOut;
-
-
-                return pReturn;
+                throw new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + this.Message);
             }
             catch (System.Exception Ex)
             {

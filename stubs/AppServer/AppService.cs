@@ -28,16 +28,15 @@ namespace AppServer
         }
 
         /// <summary>
-        /// Logs the call, aborts the session's channel when it was idle past the host's limit, and
-        /// refuses a session that has not logged in.
+        /// Logs the call, refuses each call of a session once it was idle past the host's limit,
+        /// and refuses a session that has not logged in.
         /// </summary>
         private void Begin(string call, bool needsLogin = true)
         {
             Console.WriteLine("{0:HH:mm:ss} {1} {2}", DateTime.Now, user ?? "-", call);
             if (DateTime.Now - lastCall > ((AppServerHost)OperationContext.Current.Host).IdleLimit)
             {
-                OperationContext.Current.Channel.Abort();
-                throw new CommunicationObjectAbortedException("Idle limit passed");
+                throw new EndpointNotFoundException("La sesion termino por inactividad");
             }
             lastCall = DateTime.Now;
             if (needsLogin && user == null)

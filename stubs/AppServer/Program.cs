@@ -3,7 +3,9 @@
 // that the library's jobs can run end to end on this machine.
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using System.Threading;
 using KactusDiscovery;
 using KNmLicccBD.ServiceReference;
@@ -11,10 +13,10 @@ using KNmLicccBD.ServiceReference;
 namespace AppServer
 {
     /// <summary>
-    /// Host of AppService at one net.tcp address. A session idle for longer than IdleLimit has
-    /// its channel aborted at its next call.
+    /// Host of AppService at one net.tcp address. A session idle for longer than IdleLimit is
+    /// refused at its next call and every call after it.
     /// </summary>
-    public class AppServerHost : ServiceHost
+    public class AppServerHost : ServiceHost, IErrorHandler
     {
         public readonly TimeSpan IdleLimit;
 
@@ -23,6 +25,27 @@ namespace AppServer
             IdleLimit = idleLimit;
             ServiceEndpoint endpoint = AddServiceEndpoint(typeof(ILicensingService), new NetTcpBinding(SecurityMode.None), address);
             KnownTypesSerializerBehavior.Apply(endpoint.Contract);
+        }
+
+        protected override void OnOpened()
+        {
+            base.OnOpened();
+            foreach (ChannelDispatcher dispatcher in ChannelDispatchers)
+                dispatcher.ErrorHandlers.Add(this);
+        }
+
+        public bool HandleError(Exception error)
+        {
+            return false;
+        }
+
+        // An idle session's refusal reaches the client as an EndpointNotFoundException, a
+        // CommunicationException as an aborted session is under .NET; Mono's client would report
+        // an aborted channel as a TimeoutException, which the library does not retry.
+        public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+        {
+            if (error is EndpointNotFoundException)
+                FaultConverter.GetDefaultFaultConverter(version).TryCreateFaultMessage(error, out fault);
         }
     }
 
