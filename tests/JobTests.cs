@@ -35,7 +35,7 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J1_LoginReturnsTheUser_RefusesAnEmptyOne_AndNeedsAnArray()
+        public void LoginReturnsTheUser_RefusesAnEmptyOne_AndNeedsAnArray()
         {
             KNmLiccc server = standIn.Connect();
             object data;
@@ -50,7 +50,7 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J1_CallWithoutLoginCarriesTheServersFault()
+        public void CallWithoutLoginCarriesTheServersFault()
         {
             KNmLiccc server = standIn.Connect();
             object data;
@@ -59,93 +59,93 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J2_GetRecordsWrapsParamsAndReadsTheProvider()
+        public void GetRecordsWrapsParamsAndReadsTheProvider()
         {
-            KNmLiccc server = WithTable("J2");
+            KNmLiccc server = WithTable("Lectura");
             int count;
             object parameters = "BOG";
-            object rows = server.AS_GetRecords("J2", 0, out count, 0, "SELECT Nombre FROM J2 WHERE Codigo = ?", ref parameters, ref owner);
+            object rows = server.AS_GetRecords("Lectura", 0, out count, 0, "SELECT Nombre FROM Lectura WHERE Codigo = ?", ref parameters, ref owner);
             Assert.Equal(new object[] { new object[] { "Bogota" } }, rows);
             Assert.Equal(1, count);
             Assert.Equal("", parameters);
 
             parameters = new object[] { "BOG", "MDE" };
-            rows = server.AS_GetRecords("J2", 0, out count, 0, "SELECT Codigo FROM J2 WHERE Codigo IN (?, ?) ORDER BY Codigo", ref parameters, ref owner);
+            rows = server.AS_GetRecords("Lectura", 0, out count, 0, "SELECT Codigo FROM Lectura WHERE Codigo IN (?, ?) ORDER BY Codigo", ref parameters, ref owner);
             Assert.Equal(new object[] { new object[] { "BOG" }, new object[] { "MDE" } }, rows);
 
             parameters = DBNull.Value;
-            rows = server.AS_GetRecords("J2", 1, out count, 0, null, ref parameters, ref owner);
+            rows = server.AS_GetRecords("Lectura", 1, out count, 0, null, ref parameters, ref owner);
             Assert.Single((object[])rows);
             Assert.Equal(1, count);
         }
 
         [Fact]
-        public void J3_ProviderNamesParamsAndRowRequests()
+        public void ProviderNamesParamsAndRowRequests()
         {
-            KNmLiccc server = WithTable("J3");
-            Assert.Contains("J3", (object[])server.AS_GetProviderNames());
-            Assert.Equal(new object[] { "Codigo", "Nombre" }, server.AS_GetParams("J3", ref owner));
+            KNmLiccc server = WithTable("Proveedor");
+            Assert.Contains("Proveedor", (object[])server.AS_GetProviderNames());
+            Assert.Equal(new object[] { "Codigo", "Nombre" }, server.AS_GetParams("Proveedor", ref owner));
 
-            Assert.Equal(1, server.AS_RowRequest("J3", new object[] { "CLO", "Cali" }, 4, ref owner));
-            Assert.Equal(1, server.AS_RowRequest("J3", new object[] { "CLO", "Santiago de Cali" }, 3, ref owner));
-            Assert.Equal(new object[] { "CLO", "Santiago de Cali" }, server.AS_RowRequest("J3", new object[] { "CLO" }, 1, ref owner));
-            Assert.Equal(1, server.AS_RowRequest("J3", new object[] { "CLO" }, 2, ref owner));
-            Assert.Null(server.AS_RowRequest("J3", new object[] { "CLO" }, 1, ref owner));
+            Assert.Equal(1, server.AS_RowRequest("Proveedor", new object[] { "CLO", "Cali" }, 4, ref owner));
+            Assert.Equal(1, server.AS_RowRequest("Proveedor", new object[] { "CLO", "Santiago de Cali" }, 3, ref owner));
+            Assert.Equal(new object[] { "CLO", "Santiago de Cali" }, server.AS_RowRequest("Proveedor", new object[] { "CLO" }, 1, ref owner));
+            Assert.Equal(1, server.AS_RowRequest("Proveedor", new object[] { "CLO" }, 2, ref owner));
+            Assert.Null(server.AS_RowRequest("Proveedor", new object[] { "CLO" }, 1, ref owner));
         }
 
         [Fact]
-        public void J3_DataRequestCountsChangesAndNeedsAnArray()
+        public void DataRequestCountsChangesAndNeedsAnArray()
         {
-            KNmLiccc server = WithTable("J3D");
-            Assert.Equal(2, server.AS_DataRequest("J3D", new object[] { "UPDATE J3D SET Nombre = ?", "X" }));
-            Assert.Equal(0, server.AS_DataRequest("J3D", DBNull.Value));
-            Assert.Throws<COMException>(() => server.AS_DataRequest("J3D", "UPDATE J3D SET Nombre = 'Y'"));
+            KNmLiccc server = WithTable("Solicitud");
+            Assert.Equal(2, server.AS_DataRequest("Solicitud", new object[] { "UPDATE Solicitud SET Nombre = ?", "X" }));
+            Assert.Equal(0, server.AS_DataRequest("Solicitud", DBNull.Value));
+            Assert.Throws<COMException>(() => server.AS_DataRequest("Solicitud", "UPDATE Solicitud SET Nombre = 'Y'"));
         }
 
         [Fact]
-        public void J4_ApplyUpdatesReportsFailingRows_AndExecuteChangesData()
+        public void ApplyUpdatesReportsFailingRows_AndExecuteChangesData()
         {
-            KNmLiccc server = WithTable("J4");
+            KNmLiccc server = WithTable("Cambio");
             int errors;
             object rows = new object[] { new object[] { "CTG", null }, new object[] { "PEI", "Pereira" }, new object[] { "BAQ" } };
-            object answer = server.AS_ApplyUpdates("J4", rows, -1, out errors, ref owner);
+            object answer = server.AS_ApplyUpdates("Cambio", rows, -1, out errors, ref owner);
             Assert.Equal(2, errors);
             Assert.Equal(2, ((object[])answer).Length);
             Assert.Contains("NOT NULL", (string)((object[])answer)[0], StringComparison.OrdinalIgnoreCase);
 
             object parameters = new object[] { "Bogota D.C.", "BOG" };
-            server.AS_Execute("J4", "UPDATE J4 SET Nombre = ? WHERE Codigo = ?", ref parameters, ref owner);
+            server.AS_Execute("Cambio", "UPDATE Cambio SET Nombre = ? WHERE Codigo = ?", ref parameters, ref owner);
             int count;
             object query = "BOG";
             Assert.Equal(new object[] { new object[] { "Bogota D.C." } },
-                server.AS_GetRecords("J4", 0, out count, 0, "SELECT Nombre FROM J4 WHERE Codigo = ?", ref query, ref owner));
+                server.AS_GetRecords("Cambio", 0, out count, 0, "SELECT Nombre FROM Cambio WHERE Codigo = ?", ref query, ref owner));
         }
 
         [Fact]
-        public void J5_GenericCodes()
+        public void GenericCodes()
         {
-            KNmLiccc server = WithTable("J5");
+            KNmLiccc server = WithTable("Generico");
             object data;
-            Assert.Equal(0, server.Generic(new object[] { "0", "J5" }, out data));
+            Assert.Equal(0, server.Generic(new object[] { "0", "Generico" }, out data));
             Assert.Equal(new object[] { 0 }, data);
-            Assert.Equal(0, server.Generic(new object[] { "1", "J5" }, out data));
+            Assert.Equal(0, server.Generic(new object[] { "1", "Generico" }, out data));
             Assert.Equal(new object[] { 1 }, data);
             Assert.Equal(0, server.Generic(new object[] { "2" }, out data));
-            Assert.Contains("J5", (object[])data);
+            Assert.Contains("Generico", (object[])data);
             Assert.Equal(0, server.Generic(new object[] { "3", "1.0" }, out data));
             Assert.Equal(1, server.Generic(new object[] { "3", "" }, out data));
             Assert.Equal(1, server.Generic(DBNull.Value, out data));
         }
 
         [Fact]
-        public void J6_ServerDate()
+        public void ServerDate()
         {
             DateTime date = standIn.Login().BuscarFechaServidor();
             Assert.InRange(date, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         }
 
         [Fact]
-        public void J7_J8_PathsOutputsCompanyAndRmt()
+        public void PathsOutputsCompanyAndRmt()
         {
             KNmLiccc server = standIn.Login("luis");
             object paths;
@@ -164,21 +164,21 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J9_EjecutarSQL()
+        public void EjecutarSQL()
         {
-            KNmLiccc server = WithTable("J9");
+            KNmLiccc server = WithTable("Consulta");
             object data;
             string error;
-            Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT Nombre FROM J9 WHERE Codigo = ?", "MDE" }, out data, out error));
+            Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT Nombre FROM Consulta WHERE Codigo = ?", "MDE" }, out data, out error));
             Assert.Equal(new object[] { new object[] { "Medellin" } }, data);
-            Assert.Equal(0, server.EjecutarSQL(new object[] { "DELETE FROM J9" }, out data, out error));
+            Assert.Equal(0, server.EjecutarSQL(new object[] { "DELETE FROM Consulta" }, out data, out error));
             Assert.Equal(new object[] { 2 }, data);
             Assert.Equal(1, server.EjecutarSQL(new object[] { "SELECT * FROM Nada" }, out data, out error));
             Assert.Contains("Nada", error);
         }
 
         [Fact]
-        public void J10_ProcessProgressReaches100()
+        public void ProcessProgressReaches100()
         {
             KNmLiccc server = standIn.Login();
             object data;
@@ -198,7 +198,7 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J12_DisposeClosesTheChannel()
+        public void DisposeClosesTheChannel()
         {
             KNmLiccc server = standIn.Login();
             server.Dispose();

@@ -13,7 +13,7 @@ namespace KNmLicccBD.Tests
         }
 
         [Fact]
-        public void J11_RetryingMembersLogInAgain_OthersReportInactivity()
+        public void RetryingMembersLogInAgain_OthersReportInactivity()
         {
             using (StandIn standIn = new StandIn(TimeSpan.FromSeconds(1)))
             {
