@@ -14,9 +14,9 @@ namespace KNmLicccBD
         /// <summary>
         /// Establece los parametros de la cadena de conexion
         /// </summary>
-        /// <param name="valueA">HTTP</param>
-        /// <param name="valueB">URL -> localhost</param>
-        void Set_Appserver(string valueA, string valueB);
+        /// <param name="protocolo">HTTP</param>
+        /// <param name="url">URL -> localhost</param>
+        void Set_Appserver(string protocolo, string url);
 
         /// <summary>
         /// Must be called after Set_Appserver. The input it is given is kept for automatic login

@@ -36,8 +36,8 @@ namespace KNmLicccBD
         /// Connection parameters kept from Set_Appserver so InicializaServer can rebuild the
         /// channel after a failure.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_protocolo;
+        private string g_url;
 
         public KNmLiccc()
         {
@@ -53,7 +53,7 @@ namespace KNmLicccBD
         {
             // A new channel is created here because the old one may be faulted after a
             // CommunicationException and cannot be used again.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_protocolo, g_url);
 
             // The session contract requires a session, so the new channel has to log in again
             // before any retried call.
@@ -67,15 +67,15 @@ namespace KNmLicccBD
         /// Must be called before any other member, because every call goes through com, which stays
         /// null until this runs.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string protocolo, string url)
         {
             //Utilizado para pasar parametros de conexion
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_protocolo = protocolo;
+            g_url = url;
 
             // The previous channel is ended first, so a reconnect leaves no open session behind.
             Dispose();
-            com = new ServiceWrapper<ServiceReference.ILicensingService>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.ILicensingService>(protocolo, url).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -16,17 +16,17 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        /// <param name="valueA">HTTP, o cualquier otro valor para TCP</param>
-        /// <param name="valueB">Direccion del servicio</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="protocolo">HTTP, o cualquier otro valor para TCP</param>
+        /// <param name="url">Direccion del servicio</param>
+        public ServiceWrapper(string protocolo, string url)
         {
             Binding binding;
-            if (valueA == "HTTP")
+            if (protocolo == "HTTP")
                 binding = new WSHttpBinding(SecurityMode.None, true);
             else
                 binding = new NetTcpBinding(SecurityMode.None);
 
-            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress(valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress(url));
             KnownTypesSerializerBehavior.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
