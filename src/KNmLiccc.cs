@@ -115,8 +115,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException)
             {
@@ -199,8 +198,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException)
             {
@@ -255,8 +253,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException)
             {
@@ -287,8 +284,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException)
             {
@@ -320,13 +316,12 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData); ;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException Ex)
             {
@@ -361,8 +356,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException)
             {
@@ -394,8 +388,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException Ex)
             {
@@ -490,24 +483,20 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
                  // Generic reports a transport failure to the caller without reconnecting.
-                 System.Runtime.InteropServices.COMException Ex1 = new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + this.Message);
-                 throw Ex1;
+                throw new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + this.Message);
             }
             catch (TimeoutException Ex)
             {
-                 System.Runtime.InteropServices.COMException Ex1 = new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + this.Message);
-                 throw Ex1;
+                throw new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + this.Message);
             }
             catch (System.Exception Ex)
             {
-                System.Runtime.InteropServices.COMException Ex1 = new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + Ex.Message);
-                throw Ex1;
+                throw new System.Runtime.InteropServices.COMException(Ex.GetType().FullName + Ex.Message);
             }
 
         }
@@ -604,8 +593,7 @@ namespace KNmLicccBD
             {
                 object[] pDataIn = (object[])pDataIN;
 
-                int pReturn = com.GenerarRMT(pDataIn);
-                return pReturn;
+                return com.GenerarRMT(pDataIn);
             }
             catch (FaultException f)
             {
@@ -635,8 +623,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException f)
             {
@@ -670,8 +657,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException)
             {
@@ -712,8 +698,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException Ex)
             {
@@ -750,8 +735,7 @@ namespace KNmLicccBD
             }
             catch (FaultException e)
             {
-                System.Runtime.InteropServices.COMException Ex = new System.Runtime.InteropServices.COMException(e.Message);
-                throw Ex;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.ServiceModel.CommunicationException)
             {
