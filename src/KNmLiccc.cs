@@ -174,7 +174,7 @@ namespace KNmLicccBD
             // Only a real object[] is passed through as it is. Any other value, such as a string
             // or a number, is wrapped in a one-element array because the contract expects
             // object[].
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
 
                 pArrayParams = (object[])Params;
